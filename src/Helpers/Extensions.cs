@@ -3,9 +3,9 @@ using System.Text;
 
 namespace SmartAccessKey.Helpers
 {
-   public class Extensions
+   public static class Extensions
    {
-        public static string AddLeadZeros(string stringToEdit, int correctDigitsCount)
+        public static string AddLeadZeros(this string stringToEdit, int correctDigitsCount)
       {
          if (stringToEdit == null)
          {

@@ -1,7 +1,10 @@
 using System;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using GalaSoft.MvvmLight.Views;
+using CommonServiceLocator;
 using SmartAccessKey.Core;
+using SmartAccessKey.Models;
+using SmartAccessKey.Views;
 
 namespace SmartAccessKey.ViewModel
 {
@@ -16,6 +19,12 @@ namespace SmartAccessKey.ViewModel
         {
             // Must run before any property below resolves through ServiceLocator.Current.
             ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+
+            var navigationService = new NavigationService();
+            navigationService.Configure(Constants.NavigationSource.MainViewKey, typeof(MainView));
+            navigationService.Configure(Constants.NavigationSource.ScanQRCodeViewKey, typeof(ScanQRCodeView));
+            navigationService.Configure(Constants.NavigationSource.ProgressViewKey, typeof(ProgressView));
+            SimpleIoc.Default.Register<INavigationService>(() => navigationService);
 
             SimpleIoc.Default.Register<AppInfoProvider>();
             SimpleIoc.Default.Register<CredentialService>();

@@ -20,6 +20,12 @@ namespace SmartAccessKey.Views.UserControls
     public sealed partial class ControlFrame : UserControl
     {
         public enum RedrawMode { Loadly, Forcely }
+
+        public ControlFrame()
+        {
+            InitializeComponent();
+        }
+
         private void OnLoaded(object sender, RoutedEventArgs e) => RedrawGeometryGroup(RedrawMode.Loadly);
 
         public double RectSideLength
