@@ -18,8 +18,7 @@ namespace Windows.Networking.Proximity
 
     public sealed class ProximityMessage
     {
-        internal ProximityMessage(string messageType, IBuffer data) { MessageType = messageType; Data = data; }
-        public string MessageType { get; }
+        internal ProximityMessage(IBuffer data) { Data = data; }
         public IBuffer Data { get; }
     }
 
@@ -64,7 +63,7 @@ namespace Windows.Networking.Proximity
         public void Receive(string messageType, byte[] data)
         {
             foreach (var subscription in subscriptions.Values.Where(s => s.Type == messageType))
-                Task.Run(() => subscription.Handler(this, new ProximityMessage(messageType, data.AsBuffer())));
+                Task.Run(() => subscription.Handler(this, new ProximityMessage(data.AsBuffer())));
         }
     }
 }

@@ -55,9 +55,7 @@ namespace Windows.Storage.Streams
         public uint Length => (uint) Data.Length;
     }
 
-    public interface IRandomAccessStream : IDisposable { }
-
-    public sealed class InMemoryRandomAccessStream : IRandomAccessStream
+    public sealed class InMemoryRandomAccessStream : IDisposable
     {
         internal MemoryStream Data { get; } = new MemoryStream();
 

@@ -178,20 +178,20 @@ namespace Windows.UI.Xaml.Controls
         {
             if (Content != null)
                 backStack.Push(Content.GetType());
-            Show(sourcePageType, parameter);
+            Show(sourcePageType);
             return true;
         }
 
         public void GoBack()
         {
             if (CanGoBack)
-                Show(backStack.Pop(), null);
+                Show(backStack.Pop());
         }
 
-        private void Show(Type sourcePageType, object parameter)
+        private void Show(Type sourcePageType)
         {
             var page = (Page) Activator.CreateInstance(sourcePageType);
-            var e = new NavigationEventArgs(sourcePageType, parameter);
+            var e = new NavigationEventArgs();
             (Content as Page)?.OnNavigatedFrom(e);
             Content = page;
             Console.WriteLine($"page: {sourcePageType.Name}");
@@ -245,17 +245,7 @@ namespace Windows.UI.Xaml.Input
 
 namespace Windows.UI.Xaml.Navigation
 {
-    public sealed class NavigationEventArgs : EventArgs
-    {
-        internal NavigationEventArgs(Type sourcePageType, object parameter)
-        {
-            SourcePageType = sourcePageType;
-            Parameter = parameter;
-        }
-
-        public Type SourcePageType { get; }
-        public object Parameter { get; }
-    }
+    public sealed class NavigationEventArgs : EventArgs { }
 }
 
 namespace Windows.UI.Xaml.Media
