@@ -43,11 +43,5 @@ namespace Windows.UI.Core
         public Task RunAsync(Action work) => RunAsync(() => { work(); return true; });
 
         public override void Post(SendOrPostCallback d, object state) => queue.Add(() => d(state));
-
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (HasThreadAccess) d(state);
-            else RunAsync(() => d(state)).Wait();
-        }
     }
 }

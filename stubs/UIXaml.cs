@@ -132,8 +132,6 @@ namespace Windows.UI.Xaml
             timer ??= new Timer(_ => dispatcher.RunAsync(() => Tick?.Invoke(this, null)));
             timer.Change(Interval, Interval);
         }
-
-        public void Stop() => timer?.Change(Timeout.Infinite, Timeout.Infinite);
     }
 
     public static class VisualStateManager
