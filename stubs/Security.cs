@@ -56,31 +56,22 @@ namespace Windows.Security.Cryptography.Core
 {
     public sealed class CryptographicKey
     {
-        internal CryptographicKey(Func<byte[], byte[]> sign) { Sign = sign; }
-        internal Func<byte[], byte[]> Sign { get; }
+        internal CryptographicKey(byte[] material) { Material = material; }
+        internal byte[] Material { get; }
     }
 
+    /// <summary>Only HMAC_SHA256, the one algorithm the app opens.</summary>
     public sealed class MacAlgorithmProvider
     {
-        private readonly Func<byte[], byte[], byte[]> mac;
+        public static MacAlgorithmProvider OpenAlgorithm(string algorithm) => algorithm == "HMAC_SHA256"
+            ? new MacAlgorithmProvider()
+            : throw new ArgumentException("Unsupported algorithm: " + algorithm);
 
-        private MacAlgorithmProvider(Func<byte[], byte[], byte[]> mac) { this.mac = mac; }
-
-        public static MacAlgorithmProvider OpenAlgorithm(string algorithm) => algorithm switch
-        {
-            "HMAC_SHA256" => new MacAlgorithmProvider(HMACSHA256.HashData),
-            _ => throw new ArgumentException("Unsupported algorithm: " + algorithm)
-        };
-
-        public CryptographicKey CreateKey(IBuffer keyMaterial)
-        {
-            var key = keyMaterial.ToArray();
-            return new CryptographicKey(data => mac(key, data));
-        }
+        public CryptographicKey CreateKey(IBuffer keyMaterial) => new CryptographicKey(keyMaterial.ToArray());
     }
 
     public static class CryptographicEngine
     {
-        public static IBuffer Sign(CryptographicKey key, IBuffer data) => key.Sign(data.ToArray()).AsBuffer();
+        public static IBuffer Sign(CryptographicKey key, IBuffer data) => HMACSHA256.HashData(key.Material, data.ToArray()).AsBuffer();
     }
 }
