@@ -43,6 +43,12 @@ namespace Windows.Security.Credentials
                 return Stored.Find(c => c.Resource == resource && c.UserName == userName)
                        ?? throw new Exception("Element not found.");
         }
+
+        public void Remove(PasswordCredential credential)
+        {
+            lock (Stored)
+                Stored.RemoveAll(c => c.Resource == credential.Resource && c.UserName == credential.UserName);
+        }
     }
 }
 

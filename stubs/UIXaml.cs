@@ -132,6 +132,8 @@ namespace Windows.UI.Xaml
             timer ??= new Timer(_ => dispatcher.RunAsync(() => Tick?.Invoke(this, null)));
             timer.Change(Interval, Interval);
         }
+
+        public void Stop() => timer?.Change(Timeout.Infinite, Timeout.Infinite);
     }
 
     public static class VisualStateManager
@@ -287,5 +289,16 @@ namespace Windows.UI.Xaml.Media.Imaging
         }
 
         public Windows.Storage.Streams.IBuffer PixelBuffer => System.Runtime.InteropServices.WindowsRuntime.WindowsRuntimeBufferExtensions.AsBuffer(Pixels);
+
+        /// <summary>Stand-in only: the pixels on screen, as they were at the last Invalidate.</summary>
+        public byte[] Shown { get; private set; }
+
+        /// <summary>Puts the pixels on screen; like the platform, only on the UI thread.</summary>
+        public void Invalidate()
+        {
+            if (!Window.Current.Dispatcher.HasThreadAccess)
+                throw new InvalidOperationException("The application called an interface that was marshalled for a different thread.");
+            Shown = (byte[]) Pixels.Clone();
+        }
     }
 }

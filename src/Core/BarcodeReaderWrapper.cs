@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices.WindowsRuntime;
+using System.Threading;
 using System.Threading.Tasks;
 using Windows.Devices.Enumeration;
 using Windows.Foundation;
@@ -9,6 +10,7 @@ using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media.Imaging;
+using GalaSoft.MvvmLight.Threading;
 using Lumia.Imaging;
 using SmartAccessKey.Core.ElementWrapper;
 using SmartAccessKey.Models;
@@ -29,7 +31,7 @@ namespace SmartAccessKey.Core
         private VideoDeviceController videoDevice;
 
         private CameraPreviewImageSource cameraPreviewImageSource;
-        private bool decoding;
+        private int decoding;
         private bool focusing;
         private bool initialized;
         private bool isRendering;
@@ -78,16 +80,29 @@ namespace SmartAccessKey.Core
 
         private async void OnPreviewFrameAvailable(IImageSize args)
         {
+            // Frames that arrive while one is rendered and decoded are dropped, so renders never
+            // overlap.
+            if (isRendering)
+                return;
+
+            isRendering = true;
             try
             {
-                // Each frame is rendered into the shared WriteableBitmap and copied out, so
-                // decoding works on a snapshot rather than the live bitmap.
-                var rawRgb = (await writeableBitmapRenderer.RenderAsync()).PixelBuffer.ToArray();
+                // Each frame is rendered into the shared WriteableBitmap, shown by invalidating it on
+                // the UI thread, and copied out, so decoding works on a snapshot rather than the live
+                // bitmap.
+                var bitmap = await writeableBitmapRenderer.RenderAsync();
+                await DispatcherHelper.RunAsync(bitmap.Invalidate);
+                var rawRgb = bitmap.PixelBuffer.ToArray();
                 await Decode(rawRgb, BitmapFormat.Unknown);
             }
             catch
             {
                 // ignored
+            }
+            finally
+            {
+                isRendering = false;
             }
         }
 
@@ -99,10 +114,9 @@ namespace SmartAccessKey.Core
         {
             await Task.Run(() =>
             {
-                if (decoding)
+                if (Interlocked.Exchange(ref decoding, 1) == 1)
                     return;
 
-                decoding = true;
                 // The buffer is sized from the same width and height used for the WriteableBitmap,
                 // so these must stay in step with InitScanningProcess.
                 var result = reader.Decode(rawRgb, (int) width, (int) height, bitmapFormat);
@@ -111,7 +125,7 @@ namespace SmartAccessKey.Core
                 if (!string.IsNullOrWhiteSpace(result?.Text))
                     OnValueChanged(result.Text);
 
-                decoding = false;
+                decoding = 0;
             });
         }
 
@@ -147,11 +161,13 @@ namespace SmartAccessKey.Core
 
         private async void InitScanningProcess()
         {
-            // Picks the first camera reporting a back panel; FirstOrDefault returns null when none
-            // matches, and reading Id then throws.
+            // Picks the first camera reporting a back panel; without one there is nothing to scan
+            // with, and the preview stays empty.
             var camera = (await DeviceInformation.FindAllAsync(DeviceClass.VideoCapture))
                 .FirstOrDefault(x => x.EnclosureLocation != null &&
-                                     x.EnclosureLocation.Panel == Windows.Devices.Enumeration.Panel.Back).Id;
+                                     x.EnclosureLocation.Panel == Windows.Devices.Enumeration.Panel.Back)?.Id;
+            if (camera == null)
+                return;
 
             cameraPreviewImageSource = new CameraPreviewImageSource();
             await cameraPreviewImageSource.InitializeAsync(camera);
@@ -207,7 +223,10 @@ namespace SmartAccessKey.Core
         private async void Clean()
         {
             if (timer != null)
+            {
                 timer.Tick -= TimerOnTick;
+                timer.Stop();
+            }
 
             if (cameraPreviewImageSource != null)
             {

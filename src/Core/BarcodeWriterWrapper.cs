@@ -2,6 +2,7 @@ using GalaSoft.MvvmLight.Threading;
 using SmartAccessKey.Core.ElementWrapper;
 using SmartAccessKey.Helpers;
 using System;
+using System.Threading.Tasks;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Media.Animation;
@@ -39,16 +40,16 @@ namespace SmartAccessKey.Core
             CleanUp();
         }
 
-        public async void GenerateQRCodeImageAsync(string decodedText)
+        public async Task GenerateQRCodeImageAsync(string decodedText)
         {
             if (decodedText == null)
             {
                 throw new ArgumentNullException(nameof(decodedText), "[NullGuard] decodedText is null.");
             }
   
-            await DispatcherHelper.RunAsync(async () =>
+            BitmapImage bitmapImage = await QRGenerator.CreateQRCodeByContentAsync(decodedText);
+            await DispatcherHelper.RunAsync(() =>
             {
-                BitmapImage bitmapImage = await QRGenerator.CreateQRCodeByContentAsync(decodedText);
                 if (bitmapImage != null && !ArtificiallyGeneratedQRImageReady)
                 {
                     generatedQRCodeImage.Source = bitmapImage;

@@ -129,20 +129,21 @@ namespace SmartAccessKey.ViewModel
       // device throws here.
       vibrationDevice.Vibrate(TimeSpan.FromMilliseconds(200));
 
-      NdefMessage readNdefMessage = NdefMessage.FromByteArray(message.Data.ToArray());
-
       int isInvalidHash = 0;
 
       try
       {
-        // Only the first record's payload is hashed. An empty message, or any failure while
-        // hashing or publishing, goes to the catch and shows the error dialog.
+        NdefMessage readNdefMessage = NdefMessage.FromByteArray(message.Data.ToArray());
+
+        // Only the first record's payload is hashed. An unreadable or empty message, no saved
+        // credential, or any failure while hashing or publishing goes to the catch and shows the
+        // error dialog.
         string passwordHash = CryptoService.GetPasswordHash(readNdefMessage[0].Payload);
 
         // Subscribing stops before the reply is sent, so the reply is not read back as another
         // incoming code.
         StopSubscription();
-        PublishMessage(passwordHash);
+        await PublishMessage(passwordHash);
       }
       catch
       {
@@ -151,6 +152,9 @@ namespace SmartAccessKey.ViewModel
 
       if (isInvalidHash == 1)
       {
+        // A failed publish has already stopped the subscription, so it is renewed for the next code.
+        this.SubscribeForMessages();
+
         // The proximity callback runs off the UI thread, and a MessageDialog must be shown on the
         // dispatcher.
         await DispatcherHelper.RunAsync(async () =>
@@ -167,7 +171,7 @@ namespace SmartAccessKey.ViewModel
     /// <summary>
     /// Publishes binary message for slave devices.
     /// </summary>
-    private async void PublishMessage(string passwordHash)
+    private async Task PublishMessage(string passwordHash)
     {
       Tuple<string, string> tmp = await this.GetSavedCredential();
 
@@ -190,6 +194,10 @@ namespace SmartAccessKey.ViewModel
         // MessageWrittenHandler once the write is done.
         this.publishingMessageID = proximityDevice.PublishBinaryMessage("NDEF:WriteTag",
             ndefMessage.ToByteArray().AsBuffer(), this.MessageWrittenHandler);
+      }
+      else
+      {
+        throw new InvalidOperationException("No credential is saved.");
       }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using Windows.UI.Xaml.Navigation;
 using GalaSoft.MvvmLight;
@@ -109,14 +110,17 @@ namespace SmartAccessKey.ViewModel
 
         /// <summary>
         /// The busy count is raised and lowered through the UI dispatcher, so IsBusy changes are
-        /// raised on the UI thread.
+        /// raised on the UI thread. Generation starts on the UI thread and is awaited, so the busy
+        /// count drops and success is flagged only once the image is shown.
         /// </summary>
         private async void OnBarcodeReaderWrapperValueChanged(object sender, ValueChangedEventArgs<string> e)
         {
             DispatcherHelper.CheckBeginInvokeOnUI(IncreaseBusyCount);
+            Task generation = null;
             await
                 DispatcherHelper.RunAsync(
-                    () => { BarcodeWriterWrapper.GenerateQRCodeImageAsync(decodedText = e.Value); });
+                    () => { generation = BarcodeWriterWrapper.GenerateQRCodeImageAsync(decodedText = e.Value); });
+            await generation;
             DispatcherHelper.CheckBeginInvokeOnUI(DecreaseBusyCount);
 
             // Never reset here, so after the first scan it stays true for the life of this

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -99,7 +100,10 @@ namespace SmartAccessKey.Tests
             Phone.Execute(Camera(new BitmapByteQRCode(code).GetGraphic(7)));
             WaitUntil(() => viewModel.IsBarcodeScannedSuccess && viewModel.BarcodeWriterWrapper.ArtificiallyGeneratedQRImageReady);
 
-            var generated = OnUI(() => ((ScanQRCodeView) ((Frame) Window.Current.Content).Content).GeneratedImage);
+            var view = OnUI(() => (ScanQRCodeView) ((Frame) Window.Current.Content).Content);
+            var preview = (WriteableBitmap) view.PreviewImage.Source;
+            WaitUntil(() => preview.Shown?.Contains((byte) 0) == true);
+            var generated = view.GeneratedImage;
             var image = (BitmapImage) generated.Source;
             Assert.Equal(Visibility.Visible, generated.Visibility);
             Assert.Equal("1234", new ZXing.BarcodeReader().Decode(image.Pixels, image.PixelWidth, image.PixelHeight, ZXing.BitmapFormat.Unknown).Text);
@@ -143,12 +147,19 @@ namespace SmartAccessKey.Tests
         [Fact]
         public async Task ReaderGetsTheCardNumberAndTheHashOfItsKey()
         {
-            await ServiceLocator.Current.GetInstance<CredentialService>().SaveCredential("Dorbedex", "1234");
+            var credentials = ServiceLocator.Current.GetInstance<CredentialService>();
+            var vault = new PasswordVault();
+            if (await credentials.GetCredential("Dorbedex") != null)
+                vault.Remove(vault.Retrieve("SmartAccessKey", "Dorbedex"));
             var hash = Convert.ToHexStringLower(HMACSHA256.HashData(new byte[] { 0x0a, 0x1b, 0x2c, 0x3d }, Encoding.UTF8.GetBytes("USER_PASSWORD_PLACEHOLDER")));
             Phone.Execute("activate accesscard:open");
 
             Phone.Execute("nfc accesscard:hello");
-            WaitUntil(() => Printed.Contains("dialog: " + CommonResources.ErrorMessage));
+            WaitUntil(() => Printed.Split("dialog: " + CommonResources.ErrorMessage).Length == 2);
+            Phone.Execute("nfc accesscard://reader//0a1b2c3d");
+            WaitUntil(() => Printed.Split("dialog: " + CommonResources.ErrorMessage).Length == 3);
+
+            await credentials.SaveCredential("Dorbedex", "1234");
             Phone.Execute("nfc accesscard://reader//0a1b2c3d");
             WaitUntil(() => ServiceLocator.Current.GetInstance<ProgressViewModel>().InnerEllipseText == CommonResources.ProcessSucceeded);
 
