@@ -2,6 +2,7 @@ using System.Windows.Input;
 
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Views;
+using SmartAccessKey.Models;
 
 namespace SmartAccessKey.ViewModel
 {
@@ -43,7 +44,7 @@ namespace SmartAccessKey.ViewModel
     {
       // The key must match the name the view is registered under in the navigation service, or
       // navigation fails.
-      this.navigationService.NavigateTo("ScanQRCodeView");
+      this.navigationService.NavigateTo(Constants.NavigationSource.ScanQRCodeViewKey);
     }
   }
 }

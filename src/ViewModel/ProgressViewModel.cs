@@ -9,6 +9,7 @@ using NdefLibrary.Ndef;
 
 using SmartAccessKey.Core;
 using SmartAccessKey.Helpers;
+using SmartAccessKey.Models;
 using SmartAccessKey.Resources;
 
 using Windows.ApplicationModel.Activation;
@@ -253,7 +254,7 @@ namespace SmartAccessKey.ViewModel
     /// <returns>Login and password if data exist. If not returns null</returns>
     private async Task<Tuple<string, string>> GetSavedCredential()
     {
-      Tuple<string, string> result = await this.credentialService.GetCredential("Dorbedex");
+      Tuple<string, string> result = await this.credentialService.GetCredential(Constants.NavigationSource.UserNameAppConstant);
 
       return result;
     }
