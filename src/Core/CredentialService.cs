@@ -25,8 +25,8 @@ namespace SmartAccessKey.Core
 
             var vault = new PasswordVault();
             // The display name is the vault resource, so save and read must resolve the same name.
-            var credentialPassword = await appInfoProvider.GetDisplayNameAsync();
-            var credential = new PasswordCredential( credentialPassword, userName, password );
+            var resource = await appInfoProvider.GetDisplayNameAsync();
+            var credential = new PasswordCredential( resource, userName, password );
             vault.Add( credential );
         }
 
@@ -42,9 +42,9 @@ namespace SmartAccessKey.Core
             try
             {
                 var resource = await appInfoProvider.GetDisplayNameAsync();
-                if ( vault.Retrieve( resource, userName ) is PasswordCredential passbase )
+                if ( vault.Retrieve( resource, userName ) is PasswordCredential passwordCredential )
                 {
-                    credential = new Tuple<string, string>( userName, passbase.Password );
+                    credential = new Tuple<string, string>( userName, passwordCredential.Password );
                 }
             }
             catch ( Exception )

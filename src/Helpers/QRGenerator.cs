@@ -11,14 +11,14 @@ namespace SmartAccessKey.Helpers
     [NullGuard(ValidationFlags.Arguments)]
     public static class QRGenerator
     {
-        public static async Task<BitmapImage> CreateQRCodeByContentAsync(string contentSting)
+        public static async Task<BitmapImage> CreateQRCodeByContentAsync(string contentString)
         {
             var bitmapImage = new BitmapImage();
 
             var qrGenerator = new QRCodeGenerator();
 
             // Level M lets a scanner recover roughly 15% of damaged codewords.
-            var content = qrGenerator.CreateQrCode(contentSting, QRCodeGenerator.ECCLevel.M);
+            var content = qrGenerator.CreateQrCode(contentString, QRCodeGenerator.ECCLevel.M);
 
             var qrCodeBitMap = new BitmapByteQRCode(content);
 

@@ -109,7 +109,7 @@ namespace SmartAccessKey.ViewModel
     }
 
     /// <summary>
-    /// Subscribe for incomizing messages.
+    /// Subscribe for incoming messages.
     /// </summary>
     private void SubscribeForMessages()
     {
@@ -174,14 +174,14 @@ namespace SmartAccessKey.ViewModel
     /// </summary>
     private async Task PublishMessage(string passwordHash)
     {
-      Tuple<string, string> tmp = await this.GetSavedCredential();
+      Tuple<string, string> credential = await this.GetSavedCredential();
 
-      if (tmp != null)
+      if (credential != null)
       {
         NdefUriRecord uriRecord = new NdefUriRecord();
 
         // The login is padded with leading zeros to 10 digits, so "1234" becomes "0000001234".
-        string login = tmp.Item2.AddLeadZeros(CorrectDigitsCount);
+        string login = credential.Item2.AddLeadZeros(CorrectDigitsCount);
 
         // Any earlier publication is stopped, so only one write is pending at a time.
         this.StopPublishingMessage();
