@@ -36,8 +36,6 @@ namespace SmartAccessKey.Helpers
                     await dataWriter.StoreAsync();
                 }
 
-                bitmapImage = new BitmapImage();
-
                 await bitmapImage.SetSourceAsync(ms);
             }
             return bitmapImage;

@@ -11,9 +11,8 @@ namespace SmartAccessKey.Models
 
         public ValueChangedEventArgs(T value)
         {
-            // The cast lets the null check compile for an unconstrained T; for value types it is
-            // never true.
-            if ((object)value == null)
+            // For value types this is never true.
+            if (value == null)
             {
                 throw new ArgumentNullException(@"value", @"[NullGuard] value is null.");
             }
@@ -26,7 +25,7 @@ namespace SmartAccessKey.Models
             get
             {
                 // Guards against reads before a value is set; the constructor always sets one.
-                if ((object)currentValue == null)
+                if (currentValue == null)
                 {
                     throw new InvalidOperationException(@"[NullGuard] Return value of property 'T SmartAccessKey.Models.ValueChangedEventArgs`1::Value()' is null.");
                 }
@@ -35,7 +34,7 @@ namespace SmartAccessKey.Models
             }
             set
             {
-                if ((object)value == null)
+                if (value == null)
                 {
                     throw new ArgumentNullException(@"value", @"[NullGuard] Cannot set the value of property 'T SmartAccessKey.Models.ValueChangedEventArgs`1::Value()' to null.");
                 }

@@ -130,7 +130,7 @@ namespace SmartAccessKey.ViewModel
       // device throws here.
       vibrationDevice.Vibrate(TimeSpan.FromMilliseconds(200));
 
-      int isInvalidHash = 0;
+      bool isInvalidHash = false;
 
       try
       {
@@ -148,10 +148,10 @@ namespace SmartAccessKey.ViewModel
       }
       catch
       {
-        isInvalidHash = 1;
+        isInvalidHash = true;
       }
 
-      if (isInvalidHash == 1)
+      if (isInvalidHash)
       {
         // A failed publish has already stopped the subscription, so it is renewed for the next code.
         this.SubscribeForMessages();
@@ -254,9 +254,7 @@ namespace SmartAccessKey.ViewModel
     /// <returns>Login and password if data exist. If not returns null</returns>
     private async Task<Tuple<string, string>> GetSavedCredential()
     {
-      Tuple<string, string> result = await this.credentialService.GetCredential(Constants.NavigationSource.UserNameAppConstant);
-
-      return result;
+      return await this.credentialService.GetCredential(Constants.NavigationSource.UserNameAppConstant);
     }
   }
 }
