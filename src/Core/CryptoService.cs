@@ -40,7 +40,7 @@ namespace SmartAccessKey.Core
             sb.Append(string.Format("{0:X2}", b));
          }
 
-         return sb.ToString().ToLowerInvariant() ?? throw new InvalidOperationException("[NullGuard] Return value of method 'System.String SmartAccessKey.Core.CryptoService::GetPasswordHash(System.Byte[])' is null.");
+         return sb.ToString().ToLowerInvariant();
       }
 
       private static byte GetHexByteFromSection(string hashText, int fromIndex)

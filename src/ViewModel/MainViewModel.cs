@@ -34,7 +34,7 @@ namespace SmartAccessKey.ViewModel
     {
       // The command is created on first read and then reused, so every binding sees the same
       // instance.
-      get { return navigateToScanQRCommand ?? (navigateToScanQRCommand = new RelayCommand(this.NavigateToScanQRCommandExecute)) ?? throw new System.InvalidOperationException("[NullGuard] Return value of property 'System.Windows.Input.ICommand SmartAccessKey.ViewModel.MainViewModel::NavigateToScanQRCommand()' is null."); }
+      get { return navigateToScanQRCommand ?? (navigateToScanQRCommand = new RelayCommand(this.NavigateToScanQRCommandExecute)); }
     }
 
     /// <summary>
